@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Linq;
+using PS2_Weapon_Simulator;
 
 using System.Timers;
 
@@ -1668,7 +1669,7 @@ class MainWindow : System.Windows.Forms.Form
     void Lb_Click(Object sender, EventArgs e)
     {
         chk_Ignore_Vertical_Recoil.Checked = false;
-        chk_FG.Checked = false; chk_LS.Checked = false; chk_SPA.Checked = false; chk_HVA.Checked = false; chk_Suppressor.Checked = false; chk_Compensator.Checked = false; Optic_1x.Checked = true; chk_ExMags.Checked = false;
+        chk_FG.Checked = false; chk_LS.Checked = false; chk_SPA.Checked = false; chk_HVA.Checked = false; chk_Slugs.Checked = false; chk_SmartChoke.Checked = false; chk_Suppressor.Checked = false; chk_Compensator.Checked = false; Optic_1x.Checked = true; chk_ExMags.Checked = false;
         // Slot 0 is a copy that attachments modify. weapon_orig points at the list entry and is
         // only read, as the base for CheckAttachments.
         weapons_comparison[0] = new Weapon(weapons[lb.SelectedIndex]);
