@@ -119,7 +119,7 @@ class MainWindow : System.Windows.Forms.Form
         rb_ADSing.CheckedChanged += new System.EventHandler(CheckAttachments);
 
         weapons = new Weapon[1000]; weapons_comparison = new Weapon[10]; rand = new Random(); pen = new Pen(Color.Black); pen_red = new Pen(Color.Red); brush = new SolidBrush(Color.Orange); brush_black = new SolidBrush(Color.Black); pen_blue = new Pen(Color.Blue); brush_red = new SolidBrush(Color.Red); MouseDown += new MouseEventHandler(MainWindow_MouseDown); MouseUp += new MouseEventHandler(MainWindow_MouseUp); KeyDown += new KeyEventHandler(MainWindow_KeyDown);
-        timer = new System.Timers.Timer(); timer.Elapsed += new System.Timers.ElapsedEventHandler(Fire);
+        timer = new System.Timers.Timer(); timer.SynchronizingObject = this; timer.Elapsed += new System.Timers.ElapsedEventHandler(Fire);
         // The order matters. The list box is filled from the parsed weapons, LoadDefaults sets
         // checkboxes that ConfigurationPanel creates, and rb_ADSing is created above because
         // ConfigurationPanel places it in group_ADSing.
@@ -221,7 +221,7 @@ class MainWindow : System.Windows.Forms.Form
 
     void DrawBullets(PaintEventArgs e, Weapon weapon)
     {
-        int i, j; Brush brush= new SolidBrush(Color.Red);
+        int i, j; Brush brush= Brushes.Red;
         // Pellet weapons draw every pellet of each shot. Otherwise only bullets[0] is drawn.
         for (i = 0; i < weapon.ShotNumber; i++)
             if (weapon.shot[i].Pellet_Spread != 0)
@@ -302,7 +302,7 @@ class MainWindow : System.Windows.Forms.Form
                 pen.Color = Color.LightGreen;
                 coF = (float)weapon.shot[i].Pellet_Spread * Vertical_Pixels;
                 e.Graphics.DrawEllipse(pen, (float)(weapon.Starting_X + weapon.shot[i].pellet_spread_coords.X * Vertical_Pixels) - coF / 2, (float)(weapon.Starting_Y + weapon.shot[i].pellet_spread_coords.Y * Vertical_Pixels) - coF / 2, coF, coF);
-                e.Graphics.FillEllipse(new SolidBrush(Color.LightGreen), (float)(weapon.Starting_X + weapon.shot[i].pellet_spread_coords.X * Vertical_Pixels) - 3, (float)(weapon.Starting_Y + weapon.shot[i].pellet_spread_coords.Y * Vertical_Pixels) - 3, 7, 7);
+                e.Graphics.FillEllipse(Brushes.LightGreen, (float)(weapon.Starting_X + weapon.shot[i].pellet_spread_coords.X * Vertical_Pixels) - 3, (float)(weapon.Starting_Y + weapon.shot[i].pellet_spread_coords.Y * Vertical_Pixels) - 3, 7, 7);
                 pen.Color = Color.Black;
             }
         }
@@ -380,7 +380,7 @@ class MainWindow : System.Windows.Forms.Form
                 if (max_damage > 600) j++;
             }
 
-            e.Graphics.DrawString(weapons_comparison[i].Weapon_Name, font, new SolidBrush(pen[i].Color), ConfigX - 228, ConfigY + i * 110);
+            using (Brush legend = new SolidBrush(pen[i].Color)) e.Graphics.DrawString(weapons_comparison[i].Weapon_Name, font, legend, ConfigX - 228, ConfigY + i * 110);
             // Slot 0's stats button is not moved here. Only comparison weapons get their button
             // stacked beside their legend entry.
             if (i > 0) weapons_comparison[i].GetStats.Location = new Point(ConfigX - 225, ConfigY + 30 + i * 110);
@@ -396,6 +396,8 @@ class MainWindow : System.Windows.Forms.Form
                 e.Graphics.DrawString(Convert.ToString(Convert.ToInt32((h - MY) / yRatio)), font, brush_red, X - 90, MY - 12);
             }
         }
+        font.Dispose();
+        for (i = 0; i < 10; i++) pen[i].Dispose();
     }
 
     /// <summary>
@@ -586,13 +588,13 @@ class MainWindow : System.Windows.Forms.Form
     /// <summary>
     /// Builds one row per bullets-to-kill band: [0] BTK, [1] from range, [2] to range, [3] damage
     /// at the start of the band, [4] damage at the range where the next band begins. Rows are
-    /// allocated up to Minimum_Damage_Range, and only the used ones survive the null filter at the
-    /// end.
+    /// allocated up to Minimum_Damage_Range, at least one, and only the used ones survive the null
+    /// filter at the end.
     /// </summary>
     private int[][] Calculate_tb_thresholds(Weapon w, float health, float damage_multiplier, int headshots) // damage_multiplier is damage % of an average shot (i.e. 0.5 means BTK = damage at half max damage, 0.25 (T-Lavitz and TRAP uppers) quarter etc.)
                                                                                                            // headshots is number of bonus headshots that a player can get before a hit.
     {
-        int[][] returnee = new int[w.Minimum_Damage_Range][];
+        int[][] returnee = new int[Math.Max(w.Minimum_Damage_Range, 1)][];
         float health_remaining;
         int range = 0, k = 0;
 
@@ -830,7 +832,7 @@ class MainWindow : System.Windows.Forms.Form
     void Reset()
     {
         for (int i = 0; i < number_of_weapons_in_comparison; i++) weapons_comparison[i].Init();
-        CalculatePixels(); time_elapsed = 0; headshots = 0; bodyshots = 0; legshots = 0; assign_damage = 0; target_health = Convert.ToInt32(tb_target_health.Text);
+        CalculatePixels(); time_elapsed = 0; headshots = 0; bodyshots = 0; legshots = 0; assign_damage = 0; if (int.TryParse(tb_target_health.Text, out int health)) target_health = health;
         this.Invalidate();
     }
 
@@ -1339,12 +1341,12 @@ class MainWindow : System.Windows.Forms.Form
 
     void tb_target_health_TextChanged(object sender, EventArgs e)
     {
-        target_health = Convert.ToInt32(tb_target_health.Text);
+        if (int.TryParse(tb_target_health.Text, out int health)) target_health = health;
         this.Invalidate();
     }
     void btn_reset_damage_Click(object sender, EventArgs e)
     {
-        headshots = 0; bodyshots = 0; legshots = 0; assign_damage = 0; target_health = Convert.ToInt32(tb_target_health.Text);
+        headshots = 0; bodyshots = 0; legshots = 0; assign_damage = 0; if (int.TryParse(tb_target_health.Text, out int health)) target_health = health;
         this.Invalidate();
     }
     void btn_headshot_Click(object sender, EventArgs e)
@@ -1621,10 +1623,7 @@ class MainWindow : System.Windows.Forms.Form
                 chk_SmartChoke.Enabled = true;
                 weapons_comparison[0].Pellets = weapon_orig.Pellets; 
                 weapons_comparison[0].Maximum_Damage = weapon_orig.Maximum_Damage;
-                weapons_comparison[0].Maximum_Damage_Range = weapon_orig.Maximum_Damage_Range;
                 weapons_comparison[0].Minimum_Damage = weapon_orig.Minimum_Damage;
-                weapons_comparison[0].Minimum_Damage_Range = weapon_orig.Minimum_Damage_Range;
-                weapons_comparison[0].Projectile_Velocity = weapon_orig.Projectile_Velocity;
             }
             if (chk_SmartChoke.Enabled)
             {
@@ -1785,7 +1784,7 @@ class MainWindow : System.Windows.Forms.Form
         // Threshold text is rebuilt only when all three inputs are non-empty and parse to usable
         // values.
         if (tb_target_health.Text != "" && tb_bonus_headshots.Text != "" && tb_damage_multiplier.Text != "")
-            if (Convert.ToDouble(tb_target_health.Text) >= 0 && Convert.ToDouble(tb_target_health.Text) >= 0 && Convert.ToDouble(tb_damage_multiplier.Text) > 0)
+            if (double.TryParse(tb_target_health.Text, out double health) && health >= 0 && int.TryParse(tb_bonus_headshots.Text, out int bonus_headshots) && bonus_headshots >= 0 && double.TryParse(tb_damage_multiplier.Text, out double multiplier) && multiplier > 0)
             {
                 int[][] thresholds = Calculate_tb_thresholds(weapons_comparison[0], (float)Convert.ToDouble(tb_target_health.Text), (float)Convert.ToDouble(tb_damage_multiplier.Text), Convert.ToInt32(tb_bonus_headshots.Text));
 
@@ -1920,6 +1919,7 @@ class MainWindow : System.Windows.Forms.Form
             else weapons[i].Pellet_Spread_HIP = weapons[i].Pellet_Spread_ADS = 0;
             i++;
         }
+        reader.Close();
         number_of_weapons = i;
         // The array is trimmed to the filled entries and sorted by Type, which groups the list box
         // by weapon type. Array.Sort is not stable, so order within a type is not guaranteed.

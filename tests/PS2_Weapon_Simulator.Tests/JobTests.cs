@@ -65,9 +65,12 @@ public class JobTests
             Assert.Equal(1, w.Weapon().ShotNumber);
             Assert.True(timer.Enabled);
             Assert.Equal(86, timer.Interval);
-            Thread.Sleep(500);
+            // The timer's shots run on the window's thread, so none lands while it is busy.
+            Thread.Sleep(300);
+            Assert.Equal(1, w.Weapon().ShotNumber);
+            for (DateTime end = DateTime.Now.AddMilliseconds(500); DateTime.Now < end; Thread.Sleep(5)) Application.DoEvents();
             w.Call("MainWindow_MouseUp", w, new MouseEventArgs(MouseButtons.Left, 1, 100, 100, 0));
-            Thread.Sleep(200);
+            Application.DoEvents();
             Assert.False(timer.Enabled);
             Assert.InRange(w.Weapon().ShotNumber, 3, 10);
 
@@ -211,6 +214,10 @@ public class JobTests
             string bands = w.Read("tb_thresholds");
             w.Get<TextBox>("tb_damage_multiplier").Text = "";
             Assert.Equal(bands, w.Read("tb_thresholds"));
+            w.Get<TextBox>("tb_damage_multiplier").Text = "0,5";
+            w.Get<TextBox>("tb_bonus_headshots").Text = "-";
+            w.Get<TextBox>("tb_bonus_headshots").Text = "-1";
+            Assert.Equal(bands, w.Read("tb_thresholds"));
         }
     }
 
@@ -258,6 +265,14 @@ public class JobTests
             Assert.Contains("Distance: 65m\nDamage at distance: 125\n", w.Read("tb_target"));
             for (int i = 0; i < 70; i++) w.Key(Keys.W);
             Assert.Equal(1, w.distance);
+
+            TextBox health = w.Get<TextBox>("tb_target_health");
+            health.Text = "800";
+            health.Text = "800,";
+            health.Text = "";
+            w.Press("Reset Burst");
+            w.Press("Reset");
+            Assert.Equal(800, w.target_health);
         }
     }
 

@@ -113,6 +113,9 @@ public class RuleTests
             Assert.Equal(new[] { 1, 300 }, new[] { w.Weapon().Pellets, w.Weapon().Projectile_Velocity });
             slugs.Checked = false;
             Assert.Contains("Damage: 125 @ 8m - 50 @ 20m\nPellets: 6", w.Read("tb"));
+            w.Get<CheckBox>("chk_Suppressor").Checked = true;
+            Assert.Contains("Damage: 125 @ 3m - 50 @ 0m\n", w.Read("tb"));
+            Assert.Contains("Projectile Velocity: 240 m/s", w.Read("tb"));
 
             w.Select("Wasp SMG");
             w.Get<CheckBox>("chk_Suppressor").Checked = true;
