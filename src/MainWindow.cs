@@ -656,7 +656,8 @@ class MainWindow : System.Windows.Forms.Form
 
     void btn_Fire_Burst_Click(object sender, System.EventArgs arg)
     {
-        for (int i = 0; i < Convert.ToInt32(tb_Burst_Length.Text); i++) FireWeapons();
+        int.TryParse(tb_Burst_Length.Text, out int burst_length);
+        for (int i = 0; i < burst_length; i++) FireWeapons();
         this.Invalidate();
     }
 
@@ -1308,8 +1309,9 @@ class MainWindow : System.Windows.Forms.Form
 
     void btn_legshot_Click(object sender, EventArgs e)
     {
-        // A hit can be assigned only while fewer hits have been assigned than pellets fired.
-        if (weapons_comparison[0].ShotNumber * weapons_comparison[0].Pellets - assign_damage > 0) 
+        // A hit can be assigned only while fewer hits have been assigned than pellets fired. Body
+        // and leg hits also need a number in the damage multiplier box.
+        if (weapons_comparison[0].ShotNumber * weapons_comparison[0].Pellets - assign_damage > 0 && double.TryParse(tb_damage_multiplier.Text, out _)) 
         {
             legshots++;
             assign_damage++;
@@ -1321,7 +1323,7 @@ class MainWindow : System.Windows.Forms.Form
     }
     void btn_bodyshot_Click(object sender, EventArgs e)
     {
-        if (weapons_comparison[0].ShotNumber * weapons_comparison[0].Pellets - assign_damage > 0)
+        if (weapons_comparison[0].ShotNumber * weapons_comparison[0].Pellets - assign_damage > 0 && double.TryParse(tb_damage_multiplier.Text, out _))
         {
             bodyshots++;
             assign_damage++;

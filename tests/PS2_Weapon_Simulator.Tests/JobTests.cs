@@ -115,6 +115,9 @@ public class JobTests
             w.Press("Reset Burst");
             Assert.Equal(0, w.Weapon().ShotNumber);
             Assert.Equal(0, w.time_elapsed);
+            w.Get<TextBox>("tb_Burst_Length").Text = "";
+            w.Press("Fire Fixed Burst");
+            Assert.Equal(0, w.Weapon().ShotNumber);
         }
     }
 
@@ -236,6 +239,9 @@ public class JobTests
 
             w.Get<Button>("btn_headshot").PerformClick();
             Assert.Equal(1000 - 286, w.target_health);
+            w.Get<TextBox>("tb_damage_multiplier").Text = "";
+            w.Get<Button>("btn_bodyshot").PerformClick();
+            w.Get<TextBox>("tb_damage_multiplier").Text = "1,0";
             w.Get<Button>("btn_bodyshot").PerformClick();
             w.Get<Button>("btn_legshot").PerformClick();
             w.Get<Button>("btn_bodyshot").PerformClick();
