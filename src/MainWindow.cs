@@ -64,10 +64,10 @@ class MainWindow : System.Windows.Forms.Form
         group_thresholds,
         group_target;
 
-    Label ConfigPanel_Label3,
-        ConfigPanel_Label7,
-        ConfigPanel_Label10,
-        ConfigPanel_Label11;
+    Label lbl_session_stats,
+        lbl_stance,
+        lbl_bullets_to_kill,
+        lbl_ttk_simulation;
 
     Button    btn_show_help,
         btn_headshot,
@@ -895,12 +895,12 @@ class MainWindow : System.Windows.Forms.Form
         }
         if (chk_Draw_Target.Checked && chk_Draw_Target.Enabled)
         {
-            ConfigPanel_Label11.Show(); group_target.Show();
+            lbl_ttk_simulation.Show(); group_target.Show();
             assign_damage = 0;
         }
         else
         {
-            ConfigPanel_Label11.Hide(); group_target.Hide();
+            lbl_ttk_simulation.Hide(); group_target.Hide();
         }
         this.Invalidate();
     }
@@ -954,16 +954,16 @@ class MainWindow : System.Windows.Forms.Form
 
         Label lbl_config = AddLabel(ConfigX + 50, ConfigY - 10, 141, 30, "Configuration", new Font(Control.DefaultFont.FontFamily, 16));
         Label lbl_controls = AddLabel(ConfigX + 70, ConfigY + 240, 95, 30, "Controls", new Font(Control.DefaultFont.FontFamily, 16));
-        ConfigPanel_Label3 = AddLabel(ConfigX - 218, ConfigY - 10, 208, 30, "Firing Session Stats", new Font(Control.DefaultFont.FontFamily, 16));
+        lbl_session_stats = AddLabel(ConfigX - 218, ConfigY - 10, 208, 30, "Firing Session Stats", new Font(Control.DefaultFont.FontFamily, 16));
         Label lbl_weapon_stats = AddLabel(ConfigX + 50, ConfigY + 455, 150, 30, "Weapon Stats", new Font(Control.DefaultFont.FontFamily, 16));
         Label lbl_Attachments = AddLabel(ConfigX + 50, ConfigY + 770, 180, 30, "Attachments", new Font(Control.DefaultFont.FontFamily, 16));
-        Label ConfigPanel_Label_Optic = AddLabel(ConfigX + 90, ConfigY + 920, 150, 30, "Optic", new Font(Control.DefaultFont.FontFamily, 12));
-        ConfigPanel_Label7 = AddLabel(ConfigX - 160, ConfigY + 275, 80, 30, "Stance", new Font(Control.DefaultFont.FontFamily, 16));
-        Label ConfigPanel_Label8 = AddLabel(ConfigX + 300, ConfigY + 120, 150, 30, "Weapon", new Font(Control.DefaultFont.FontFamily, 16));
+        Label lbl_optic = AddLabel(ConfigX + 90, ConfigY + 920, 150, 30, "Optic", new Font(Control.DefaultFont.FontFamily, 12));
+        lbl_stance = AddLabel(ConfigX - 160, ConfigY + 275, 80, 30, "Stance", new Font(Control.DefaultFont.FontFamily, 16));
+        Label lbl_weapon = AddLabel(ConfigX + 300, ConfigY + 120, 150, 30, "Weapon", new Font(Control.DefaultFont.FontFamily, 16));
 
         Label mode_lbl = AddLabel(ConfigX + 270, ConfigY - 10, 200, 30, "Program Mode", new Font(Control.DefaultFont.FontFamily, 16));
-        ConfigPanel_Label10 = AddLabel(ConfigX - 185, ConfigY + 435, 140, 30, "Bullets to Kill", new Font(Control.DefaultFont.FontFamily, 16));
-        ConfigPanel_Label11 = AddLabel(ConfigX - 195, ConfigY + 700, 160, 30, "TTK Simulation", new Font(Control.DefaultFont.FontFamily, 16));
+        lbl_bullets_to_kill = AddLabel(ConfigX - 185, ConfigY + 435, 140, 30, "Bullets to Kill", new Font(Control.DefaultFont.FontFamily, 16));
+        lbl_ttk_simulation = AddLabel(ConfigX - 195, ConfigY + 700, 160, 30, "TTK Simulation", new Font(Control.DefaultFont.FontFamily, 16));
 
         chk_ShowCoF = new CheckBox();
         chk_ShowCoF.Location = new Point(ConfigX + 5, ConfigY + 20);
@@ -1189,7 +1189,7 @@ class MainWindow : System.Windows.Forms.Form
         btn_reset_damage.Click += new System.EventHandler(this.btn_reset_damage_Click);
         group_target.Controls.Add(btn_reset_damage);
 
-        ConfigPanel_Label11.Hide(); group_target.Hide();
+        lbl_ttk_simulation.Hide(); group_target.Hide();
 
         #endregion
 
@@ -1284,9 +1284,9 @@ class MainWindow : System.Windows.Forms.Form
         Controls.Add(group_ADSing);
 
         //checkboxes (mode)
-        GroupBox groupbox3 = new GroupBox();
-        groupbox3.Location = new Point(ConfigX + 250, ConfigY + 20);
-        groupbox3.Size = new Size(200, 90);
+        GroupBox group_mode = new GroupBox();
+        group_mode.Location = new Point(ConfigX + 250, ConfigY + 20);
+        group_mode.Size = new Size(200, 90);
 
         mode_Graphs = new RadioButton();
         mode_Graphs.Text = "Graphs";
@@ -1294,7 +1294,7 @@ class MainWindow : System.Windows.Forms.Form
         mode_Graphs.Size = new System.Drawing.Size(150, 30);
         mode_Graphs.Location = new Point(30, 10);
         mode_Graphs.CheckedChanged += new EventHandler(mode_Graphs_CheckedChanged);
-        groupbox3.Controls.Add(mode_Graphs);
+        group_mode.Controls.Add(mode_Graphs);
 
         mode_Simulation = new RadioButton();
         mode_Simulation.Text = "Simulation";
@@ -1302,9 +1302,9 @@ class MainWindow : System.Windows.Forms.Form
         mode_Simulation.Size = new System.Drawing.Size(150, 30);
         mode_Simulation.Location = new Point(30, 50);
         mode_Simulation.CheckedChanged += new EventHandler(mode_Simulation_CheckedChanged);
-        groupbox3.Controls.Add(mode_Simulation);
+        group_mode.Controls.Add(mode_Simulation);
 
-        Controls.Add(groupbox3);
+        Controls.Add(group_mode);
     }
 
     void btn_legshot_Click(object sender, EventArgs e)
@@ -1378,7 +1378,7 @@ class MainWindow : System.Windows.Forms.Form
         {
             chk_Draw_Bullet_Hits.Enabled = true; chk_Draw_Crosshair_Positions.Enabled = true; chk_Draw_Target.Enabled = true; chk_Ignore_Vertical_Recoil.Enabled = true; chk_ShowConnectors.Enabled = true; chk_ShowRecoilPattern.Enabled = true; chk_ShowTolerance.Enabled = true; chk_ShowCoF.Enabled = true;
             if (chk_ShowGrid.Checked) chk_AngledGrid.Enabled = true;
-            ConfigPanel_Label3.Show(); burst_stats.Show(); ConfigPanel_Label10.Show(); group_thresholds.Show(); tb_thresholds.Show(); ConfigPanel_Label7.Show(); group_Still_Moving.Show(); group_ADSing.Show(); group_Stand_Crouch.Show();
+            lbl_session_stats.Show(); burst_stats.Show(); lbl_bullets_to_kill.Show(); group_thresholds.Show(); tb_thresholds.Show(); lbl_stance.Show(); group_Still_Moving.Show(); group_ADSing.Show(); group_Stand_Crouch.Show();
             btn_Fire_Burst.Enabled = true; btn_Reset.Enabled = true; btn_Record.Enabled = true; tb_Burst_Length.Enabled = true;
         }
         this.Invalidate();
@@ -1390,8 +1390,8 @@ class MainWindow : System.Windows.Forms.Form
         {
             chk_Draw_Bullet_Hits.Enabled = false; chk_Draw_Crosshair_Positions.Enabled = false; chk_Draw_Target.Enabled = false; chk_Ignore_Vertical_Recoil.Enabled = false; chk_ShowConnectors.Enabled = false; chk_ShowRecoilPattern.Enabled = false; chk_ShowTolerance.Enabled = false; chk_ShowCoF.Enabled = false;
             chk_AngledGrid.Enabled = false;
-            ConfigPanel_Label10.Hide(); group_thresholds.Hide();
-            ConfigPanel_Label3.Hide(); burst_stats.Hide(); tb_thresholds.Hide(); ConfigPanel_Label7.Hide(); group_Still_Moving.Hide(); group_ADSing.Hide (); group_Stand_Crouch.Hide();
+            lbl_bullets_to_kill.Hide(); group_thresholds.Hide();
+            lbl_session_stats.Hide(); burst_stats.Hide(); tb_thresholds.Hide(); lbl_stance.Hide(); group_Still_Moving.Hide(); group_ADSing.Hide (); group_Stand_Crouch.Hide();
             btn_Fire_Burst.Enabled = false; btn_Reset.Enabled = false; btn_Record.Enabled = false; tb_Burst_Length.Enabled = false;
         }
         this.Invalidate();
