@@ -76,7 +76,7 @@ class MainWindow : System.Windows.Forms.Form
         btn_Fire_Burst,
         btn_Reset;
 
-    ListBox lb; TextBox tb, 
+    ListBox lb_weapons; TextBox tb_weapon_stats, 
         burst_stats,
         tb_thresholds,
         tb_target_health,
@@ -93,7 +93,7 @@ class MainWindow : System.Windows.Forms.Form
     Random rand;
     Pen pen, pen_red, pen_blue;
     Brush brush, brush_black, brush_red;
-    Image img, img2;
+    Image img_target, img_help;
     public int ConfigX, ConfigY;
     int number_of_weapons, number_of_weapons_in_comparison = 1;
 
@@ -124,8 +124,8 @@ class MainWindow : System.Windows.Forms.Form
         // checkboxes that ConfigurationPanel creates, and rb_ADSing is created above because
         // ConfigurationPanel places it in group_ADSing.
         ParseFile(); ConfigurationPanel(); LoadDefaults();
-        if (File.Exists("target.jpg")) img = Image.FromFile("target.jpg"); else { chk_Draw_Target.Enabled = false; MessageBox.Show("Target.jpg not found. Draw Target mode disabled.", "Error"); }
-        if (File.Exists("help.jpg")) img2 = Image.FromFile("help.jpg"); else { btn_show_help.Enabled = false; MessageBox.Show("Help.jpg not found. \"Legend\" button disabled.", "Error"); }
+        if (File.Exists("target.jpg")) img_target = Image.FromFile("target.jpg"); else { chk_Draw_Target.Enabled = false; MessageBox.Show("Target.jpg not found. Draw Target mode disabled.", "Error"); }
+        if (File.Exists("help.jpg")) img_help = Image.FromFile("help.jpg"); else { btn_show_help.Enabled = false; MessageBox.Show("Help.jpg not found. \"Legend\" button disabled.", "Error"); }
         // Checking and unchecking the grip raises CheckAttachments twice. This disables the
         // advanced grip and laser boxes and writes the stats text for the initial weapon.
         chk_FG.Checked = true; chk_FG.Checked = false;
@@ -165,7 +165,7 @@ class MainWindow : System.Windows.Forms.Form
             if (!chk_Draw_Target.Checked) e.Graphics.FillRectangle(Brushes.White, 0, 715, ConfigX - 10, Height);
             for (int i = 0; i < number_of_weapons_in_comparison; i++) DrawForWeapon(e, weapons_comparison[i]);
             UpdateBurstStats();
-            if (show_help) e.Graphics.DrawImage(img2, ConfigX - 536, ConfigY + 565);
+            if (show_help) e.Graphics.DrawImage(img_help, ConfigX - 536, ConfigY + 565);
         }
     }
 
@@ -173,7 +173,7 @@ class MainWindow : System.Windows.Forms.Form
     {
         if (chk_Draw_Target.Checked)
         {
-            e.Graphics.DrawImage(img, weapon.Starting_X + weapon.Target_X - weapon.Target_W / 2, weapon.Starting_Y + weapon.Target_Y - weapon.Target_H / 4, weapon.Target_W, weapon.Target_H);
+            e.Graphics.DrawImage(img_target, weapon.Starting_X + weapon.Target_X - weapon.Target_W / 2, weapon.Starting_Y + weapon.Target_Y - weapon.Target_H / 4, weapon.Target_W, weapon.Target_H);
             e.Graphics.FillEllipse(Brushes.Blue, weapon.Starting_X + weapon.Target_X - 5, weapon.Starting_Y + weapon.Target_Y + weapon.Target_H / 1.4f - 10, 10, 10);
         }
         if (chk_ShowGrid.Checked) DrawGrid(e, weapon);
@@ -707,7 +707,7 @@ class MainWindow : System.Windows.Forms.Form
             weapons_comparison[number_of_weapons_in_comparison - 1].Starting_X = weapons_comparison[number_of_weapons_in_comparison - 2].Starting_X - Vertical_Pixels * 4;
             weapons_comparison[number_of_weapons_in_comparison - 1].Starting_Y = weapons_comparison[number_of_weapons_in_comparison - 2].Starting_Y;
             // The copy keeps a snapshot of the stats text as it was when added.
-            weapons_comparison[number_of_weapons_in_comparison - 1].Stats = tb.Text;
+            weapons_comparison[number_of_weapons_in_comparison - 1].Stats = tb_weapon_stats.Text;
             weapons_comparison[number_of_weapons_in_comparison - 1].InitButton();
             Controls.Add(weapons_comparison[number_of_weapons_in_comparison - 1].GetStats);
         }
@@ -1015,22 +1015,22 @@ class MainWindow : System.Windows.Forms.Form
         chk_Ignore_Vertical_Recoil.CheckedChanged += new System.EventHandler(CheckAttachments);
         Controls.Add(chk_Ignore_Vertical_Recoil);
 
-        tb = new TextBox();
-        tb.Location = new Point(ConfigX, ConfigY + 485);
-        tb.Size = new System.Drawing.Size(240, 280);
-        tb.ScrollBars = ScrollBars.Vertical;
-        tb.Multiline = true;
-        tb.ReadOnly = true;
-        Controls.Add(tb);
+        tb_weapon_stats = new TextBox();
+        tb_weapon_stats.Location = new Point(ConfigX, ConfigY + 485);
+        tb_weapon_stats.Size = new System.Drawing.Size(240, 280);
+        tb_weapon_stats.ScrollBars = ScrollBars.Vertical;
+        tb_weapon_stats.Multiline = true;
+        tb_weapon_stats.ReadOnly = true;
+        Controls.Add(tb_weapon_stats);
 
-        lb = new ListBox();
-        lb.Location = new Point(Width - 200, 160);
-        lb.Size = new System.Drawing.Size(200, 855);
-        Controls.Add(lb);
-        lb.BeginUpdate();
-        for (int i = 0; i < number_of_weapons; i++) lb.Items.Add(weapons[i].Type + "   " + weapons[i].Weapon_Name);
-        lb.EndUpdate();
-        lb.SelectedIndexChanged += new System.EventHandler(this.Lb_Click);
+        lb_weapons = new ListBox();
+        lb_weapons.Location = new Point(Width - 200, 160);
+        lb_weapons.Size = new System.Drawing.Size(200, 855);
+        Controls.Add(lb_weapons);
+        lb_weapons.BeginUpdate();
+        for (int i = 0; i < number_of_weapons; i++) lb_weapons.Items.Add(weapons[i].Type + "   " + weapons[i].Weapon_Name);
+        lb_weapons.EndUpdate();
+        lb_weapons.SelectedIndexChanged += new System.EventHandler(this.lb_weapons_SelectedIndexChanged);
 
         chk_Draw_Crosshair_Positions = new CheckBox();
         chk_Draw_Crosshair_Positions.Location = new Point(ConfigX + 5, ConfigY + 200);
@@ -1221,9 +1221,9 @@ class MainWindow : System.Windows.Forms.Form
         Optic_12x = CreateRadioButtonW("12x", ConfigX + 135, ConfigY + 975);
         Optic_1x.Checked = true;
 
-        // Selecting the first entry raises Lb_Click. Every control that handler and its callees
-        // touch must already exist at this point.
-        lb.SetSelected(0, true);
+        // Selecting the first entry raises lb_weapons_SelectedIndexChanged. Every control that
+        // handler and its callees touch must already exist at this point.
+        lb_weapons.SetSelected(0, true);
 
         // groupbox 
 
@@ -1587,8 +1587,8 @@ class MainWindow : System.Windows.Forms.Form
         weapons_comparison[0].Recoil_Angle_Maximum = weapon_orig.Recoil_Angle_Maximum * (1 - FG_Angle_Bonus());
         weapons_comparison[0].Recoil_Angle_Minimum = weapon_orig.Recoil_Angle_Minimum * (1 - FG_Angle_Bonus());
 
-        // chk_Slugs is visible only for shotguns and the one ID shown in Lb_Click, so the slug and
-        // choke block touches only those weapons.
+        // chk_Slugs is visible only for shotguns and the one ID shown in
+        // lb_weapons_SelectedIndexChanged, so the slug and choke block touches only those weapons.
         if (chk_Slugs.Visible)
         {
             if (chk_Slugs.Checked)
@@ -1667,17 +1667,17 @@ class MainWindow : System.Windows.Forms.Form
     /// handlers therefore act on the outgoing weapon, and the new copy starts from unmodified
     /// stats.
     /// </summary>
-    void Lb_Click(Object sender, EventArgs e)
+    void lb_weapons_SelectedIndexChanged(Object sender, EventArgs e)
     {
         chk_Ignore_Vertical_Recoil.Checked = false;
         chk_FG.Checked = false; chk_LS.Checked = false; chk_SPA.Checked = false; chk_HVA.Checked = false; chk_Slugs.Checked = false; chk_SmartChoke.Checked = false; chk_Suppressor.Checked = false; chk_Compensator.Checked = false; Optic_1x.Checked = true; chk_ExMags.Checked = false;
         // Slot 0 is a copy that attachments modify. weapon_orig points at the list entry and is
         // only read, as the base for CheckAttachments.
-        weapons_comparison[0] = new Weapon(weapons[lb.SelectedIndex]);
+        weapons_comparison[0] = new Weapon(weapons[lb_weapons.SelectedIndex]);
         weapons_comparison[0].Attachments = "";
         weapons_comparison[0].Starting_X = Width / 2;
         weapons_comparison[0].Starting_Y = Height / 2;
-        weapon_orig = weapons[lb.SelectedIndex];
+        weapon_orig = weapons[lb_weapons.SelectedIndex];
         if (weapons_comparison[0].Type == "Shotgun" || weapons_comparison[0].ID == 7390)
         {
             chk_Slugs.Show();
@@ -1733,42 +1733,42 @@ class MainWindow : System.Windows.Forms.Form
 
     void WriteWeaponStats()
     {
-        tb.Text = null;
-        tb.AppendText("Weapon ID: " + weapons_comparison[0].ID + "\n");
-        tb.AppendText("Name: " + weapons_comparison[0].Weapon_Name + "\n");
-        tb.AppendText("Faction: " + weapons_comparison[0].Faction + "\n");
-        tb.AppendText("Type: " + weapons_comparison[0].Type + "\n");
-        tb.AppendText("Damage: " + weapons_comparison[0].Maximum_Damage + " @ " + weapons_comparison[0].Maximum_Damage_Range + "m - " + weapons_comparison[0].Minimum_Damage + " @ " + weapons_comparison[0].Minimum_Damage_Range + "m\n");
+        tb_weapon_stats.Text = null;
+        tb_weapon_stats.AppendText("Weapon ID: " + weapons_comparison[0].ID + "\n");
+        tb_weapon_stats.AppendText("Name: " + weapons_comparison[0].Weapon_Name + "\n");
+        tb_weapon_stats.AppendText("Faction: " + weapons_comparison[0].Faction + "\n");
+        tb_weapon_stats.AppendText("Type: " + weapons_comparison[0].Type + "\n");
+        tb_weapon_stats.AppendText("Damage: " + weapons_comparison[0].Maximum_Damage + " @ " + weapons_comparison[0].Maximum_Damage_Range + "m - " + weapons_comparison[0].Minimum_Damage + " @ " + weapons_comparison[0].Minimum_Damage_Range + "m\n");
         if (weapons_comparison[0].Pellets > 1)
         {
             if (weapons_comparison[0].Pellet_Spread_ADS == weapons_comparison[0].Pellet_Spread_HIP)
             {
-                tb.AppendText("Pellets: " + weapons_comparison[0].Pellets + " / Pellet Spread: " + weapons_comparison[0].Pellet_Spread_ADS + "\n");
+                tb_weapon_stats.AppendText("Pellets: " + weapons_comparison[0].Pellets + " / Pellet Spread: " + weapons_comparison[0].Pellet_Spread_ADS + "\n");
             }
             else
             {
-                tb.AppendText("Pellets: " + weapons_comparison[0].Pellets + " / Pellet Spread: " + weapons_comparison[0].Pellet_Spread_ADS + " / " + weapons_comparison[0].Pellet_Spread_HIP + "\n");
+                tb_weapon_stats.AppendText("Pellets: " + weapons_comparison[0].Pellets + " / Pellet Spread: " + weapons_comparison[0].Pellet_Spread_ADS + " / " + weapons_comparison[0].Pellet_Spread_HIP + "\n");
             }
         }
-        tb.AppendText("Headshot Damage Multiplier: " + (1 + weapons_comparison[0].Headshot_Damage_Multiplier) + "x\n");
+        tb_weapon_stats.AppendText("Headshot Damage Multiplier: " + (1 + weapons_comparison[0].Headshot_Damage_Multiplier) + "x\n");
         // Pump and bolt fire modes contain "Action", and no rate of fire is shown for them.
         if (!weapons_comparison[0].Fire_Mode.Contains("Action"))
-            tb.AppendText("Rate of Fire: " + weapons_comparison[0].Rate_of_Fire + "\n");
-        tb.AppendText("Projectile Velocity: " + weapons_comparison[0].Projectile_Velocity + " m/s \n");
-        tb.AppendText("Ammo: " + weapons_comparison[0].Magazine_Size + " / " + weapons_comparison[0].Ammo_Pool + " \n");
+            tb_weapon_stats.AppendText("Rate of Fire: " + weapons_comparison[0].Rate_of_Fire + "\n");
+        tb_weapon_stats.AppendText("Projectile Velocity: " + weapons_comparison[0].Projectile_Velocity + " m/s \n");
+        tb_weapon_stats.AppendText("Ammo: " + weapons_comparison[0].Magazine_Size + " / " + weapons_comparison[0].Ammo_Pool + " \n");
         if (weapons_comparison[0].Fire_Mode != "Pump-Action" && !weapons_comparison[0].Weapon_Name.Contains("Baron"))
-            tb.AppendText("Reload Time: " + weapons_comparison[0].Short_Reload / 1000 + " s / " + weapons_comparison[0].Long_Reload / 1000 + " s \n");
-        tb.AppendText("ADS Movement Speed Multiplier: " + weapons_comparison[0].ADS_Movement_Speed_Multiplier + "\n");
-        tb.AppendText("Hip Fire CoFs: " + weapons_comparison[0].CoF_Crouching_Still_Hip + " / " + weapons_comparison[0].CoF_Crouching_Moving_HIP + " / " + weapons_comparison[0].CoF_Standing_Still_Hip + " / " + weapons_comparison[0].CoF_Standing_Moving_Hip + "\n");
-        tb.AppendText("ADS Fire CoFs: " + weapons_comparison[0].CoF_Crouching_Still_ADS + " / " + weapons_comparison[0].CoF_Crouching_Moving_ADS + " / " + weapons_comparison[0].CoF_Standing_Still_ADS + " / " + weapons_comparison[0].CoF_Standing_Moving_ADS + "\n");
-        tb.AppendText("CoF Bloom: " + weapons_comparison[0].CoF_Bloom_ADS + " / " + weapons_comparison[0].CoF_Bloom_Hip + " \n");
-        tb.AppendText("Recoil Angle: " + weapons_comparison[0].Recoil_Angle_Minimum + " - " + weapons_comparison[0].Recoil_Angle_Maximum + "\n");
-        tb.AppendText("Vertical Recoil: " + weapons_comparison[0].Vertical_Recoil + "\n");
-        tb.AppendText("First Shot Recoil Multiplier: " + weapons_comparison[0].First_Shot_Recoil_Multiplier + "x\n");
-        tb.AppendText("Horizontal Recoil: " + weapons_comparison[0].Horizontal_Recoil_Minimum + " - " + weapons_comparison[0].Horizontal_Recoil_Maximum + "\n");
-        tb.AppendText("Horizontal Recoil Tolerance: " + weapons_comparison[0].Horizontal_Recoil_Tolerance + "\n");
-        tb.AppendText("Recoil Recovery Rate: " + weapons_comparison[0].Recoil_Recovery_Rate + "\n");
-        tb.AppendText("Fire Mode: " + weapons_comparison[0].Fire_Mode);
+            tb_weapon_stats.AppendText("Reload Time: " + weapons_comparison[0].Short_Reload / 1000 + " s / " + weapons_comparison[0].Long_Reload / 1000 + " s \n");
+        tb_weapon_stats.AppendText("ADS Movement Speed Multiplier: " + weapons_comparison[0].ADS_Movement_Speed_Multiplier + "\n");
+        tb_weapon_stats.AppendText("Hip Fire CoFs: " + weapons_comparison[0].CoF_Crouching_Still_Hip + " / " + weapons_comparison[0].CoF_Crouching_Moving_HIP + " / " + weapons_comparison[0].CoF_Standing_Still_Hip + " / " + weapons_comparison[0].CoF_Standing_Moving_Hip + "\n");
+        tb_weapon_stats.AppendText("ADS Fire CoFs: " + weapons_comparison[0].CoF_Crouching_Still_ADS + " / " + weapons_comparison[0].CoF_Crouching_Moving_ADS + " / " + weapons_comparison[0].CoF_Standing_Still_ADS + " / " + weapons_comparison[0].CoF_Standing_Moving_ADS + "\n");
+        tb_weapon_stats.AppendText("CoF Bloom: " + weapons_comparison[0].CoF_Bloom_ADS + " / " + weapons_comparison[0].CoF_Bloom_Hip + " \n");
+        tb_weapon_stats.AppendText("Recoil Angle: " + weapons_comparison[0].Recoil_Angle_Minimum + " - " + weapons_comparison[0].Recoil_Angle_Maximum + "\n");
+        tb_weapon_stats.AppendText("Vertical Recoil: " + weapons_comparison[0].Vertical_Recoil + "\n");
+        tb_weapon_stats.AppendText("First Shot Recoil Multiplier: " + weapons_comparison[0].First_Shot_Recoil_Multiplier + "x\n");
+        tb_weapon_stats.AppendText("Horizontal Recoil: " + weapons_comparison[0].Horizontal_Recoil_Minimum + " - " + weapons_comparison[0].Horizontal_Recoil_Maximum + "\n");
+        tb_weapon_stats.AppendText("Horizontal Recoil Tolerance: " + weapons_comparison[0].Horizontal_Recoil_Tolerance + "\n");
+        tb_weapon_stats.AppendText("Recoil Recovery Rate: " + weapons_comparison[0].Recoil_Recovery_Rate + "\n");
+        tb_weapon_stats.AppendText("Fire Mode: " + weapons_comparison[0].Fire_Mode);
 
         if (tb_target_health.Focused) 
         {

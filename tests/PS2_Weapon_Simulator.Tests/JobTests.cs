@@ -14,12 +14,12 @@ public class JobTests
     {
         using (MainWindow w = Window.Open())
         {
-            ListBox lb = w.Get<ListBox>("lb");
+            ListBox lb = w.Get<ListBox>("lb_weapons");
             Assert.Equal(new[] { "Assault Rifle   Ranger AR", "Carbine   Kestrel C", "LMG   Anvil LMG", "Pistol   Sidearm P9" }, lb.Items.Cast<string>().Take(4));
             Assert.Equal(new[] { "Shotgun", "Shotgun", "SMG   Wasp SMG", "Sniper Rifle   Longshot BR" }, lb.Items.Cast<string>().Skip(4).Select(s => s.StartsWith("Shotgun") ? "Shotgun" : s));
             Assert.Equal(0, lb.SelectedIndex);
-            Assert.Contains("Name: Ranger AR\n", w.Read("tb"));
-            Assert.Contains("Damage: 143 @ 10m - 125 @ 65m\n", w.Read("tb"));
+            Assert.Contains("Name: Ranger AR\n", w.Read("tb_weapon_stats"));
+            Assert.Contains("Damage: 143 @ 10m - 125 @ 65m\n", w.Read("tb_weapon_stats"));
             Assert.Contains("BTK of 7 from 0m to 10m", w.Read("tb_thresholds"));
             Assert.Contains("BTK of 8 at 11m+", w.Read("tb_thresholds"));
         }
@@ -31,8 +31,8 @@ public class JobTests
         using (MainWindow w = Window.Open())
         {
             w.Select("Breacher PS");
-            Assert.Contains("Name: Breacher PS\n", w.Read("tb"));
-            Assert.Contains("Pellets: 6 / Pellet Spread: 3\n", w.Read("tb"));
+            Assert.Contains("Name: Breacher PS\n", w.Read("tb_weapon_stats"));
+            Assert.Contains("Pellets: 6 / Pellet Spread: 3\n", w.Read("tb_weapon_stats"));
             Assert.True(w.Get<CheckBox>("chk_Slugs").Visible && w.Get<CheckBox>("chk_SmartChoke").Visible);
             Assert.False(w.Get<CheckBox>("chk_SPA").Visible || w.Get<CheckBox>("chk_HVA").Visible);
             w.Get<CheckBox>("chk_Slugs").Checked = true;
@@ -40,7 +40,7 @@ public class JobTests
             Assert.Equal(1, w.Weapon().Pellets);
 
             w.Select("Kestrel C");
-            Assert.Contains("Name: Kestrel C\n", w.Read("tb"));
+            Assert.Contains("Name: Kestrel C\n", w.Read("tb_weapon_stats"));
             Assert.False(w.Get<CheckBox>("chk_Slugs").Visible || w.Get<CheckBox>("chk_SmartChoke").Visible);
             Assert.True(w.Get<CheckBox>("chk_SPA").Visible && w.Get<CheckBox>("chk_HVA").Visible);
             w.Get<CheckBox>("chk_Compensator").Checked = true;
@@ -177,23 +177,23 @@ public class JobTests
             w.Press("Fire Fixed Burst");
             grip.Checked = true;
             Assert.Equal(0, w.Weapon().ShotNumber);
-            Assert.Contains("Horizontal Recoil: " + 0.15 * 0.75 + " - " + 0.2 * 0.75 + "\n", w.Read("tb"));
-            Assert.Contains("Recoil Angle: -15 - 15\n", w.Read("tb"));
+            Assert.Contains("Horizontal Recoil: " + 0.15 * 0.75 + " - " + 0.2 * 0.75 + "\n", w.Read("tb_weapon_stats"));
+            Assert.Contains("Recoil Angle: -15 - 15\n", w.Read("tb_weapon_stats"));
             advanced.Checked = true;
             Assert.Equal(0.2 * 0.67, w.Weapon().Horizontal_Recoil_Maximum, 6);
             grip.Checked = false;
             Assert.False(advanced.Checked || advanced.Enabled);
-            Assert.Contains("Horizontal Recoil: 0,15 - 0,2\n", w.Read("tb"));
+            Assert.Contains("Horizontal Recoil: 0,15 - 0,2\n", w.Read("tb_weapon_stats"));
             grip.Checked = true;
             grip.Checked = false;
             grip.Checked = true;
             Assert.Equal(0.2 * 0.75, w.Weapon().Horizontal_Recoil_Maximum, 6);
 
             w.Get<CheckBox>("chk_Suppressor").Checked = true;
-            Assert.Contains("Damage: 143 @ 5m - 125 @ 45m\n", w.Read("tb"));
-            Assert.Contains("Projectile Velocity: 360 m/s", w.Read("tb"));
+            Assert.Contains("Damage: 143 @ 5m - 125 @ 45m\n", w.Read("tb_weapon_stats"));
+            Assert.Contains("Projectile Velocity: 360 m/s", w.Read("tb_weapon_stats"));
             w.Get<CheckBox>("chk_HVA").Checked = true;
-            Assert.Contains("Damage: 143 @ 3m - 125 @ 65m\n", w.Read("tb"));
+            Assert.Contains("Damage: 143 @ 3m - 125 @ 65m\n", w.Read("tb_weapon_stats"));
             w.Get<CheckBox>("chk_Compensator").Checked = true;
             Assert.Equal(0.26 * 0.85, w.Weapon().Vertical_Recoil, 6);
             Assert.Equal(3 * 1.2, w.Weapon().CoF_Standing_Still_Hip, 6);
@@ -294,7 +294,7 @@ public class JobTests
             Assert.Null(w.Weapon(9));
             Assert.Equal("Kestrel C", w.Weapon(8).Weapon_Name);
             Assert.Equal("Compensator\n", w.Weapon(8).Attachments);
-            Assert.Equal(w.Read("tb"), w.Weapon(8).Stats);
+            Assert.Equal(w.Read("tb_weapon_stats"), w.Weapon(8).Stats);
             Assert.Equal("Get stats", w.Weapon(8).GetStats.Text);
             Assert.Contains(w.Weapon(8).GetStats, w.Controls.Cast<Control>());
             w.Press("Reset comparison");

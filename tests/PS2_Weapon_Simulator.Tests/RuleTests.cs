@@ -106,21 +106,21 @@ public class RuleTests
             Assert.Equal(new[] { 2.0, 3.0 }, new[] { w.Weapon().Pellet_Spread_ADS, w.Weapon().Pellet_Spread_HIP });
             slugs.Checked = true;
             Assert.False(choke.Checked || choke.Enabled);
-            Assert.Contains("Damage: 500 @ 10m - 360 @ 40m\n", w.Read("tb"));
+            Assert.Contains("Damage: 500 @ 10m - 360 @ 40m\n", w.Read("tb_weapon_stats"));
             w.Select("Breacher PS");
             slugs.Checked = true;
-            Assert.Contains("Damage: 800 @ 10m - 400 @ 40m\n", w.Read("tb"));
+            Assert.Contains("Damage: 800 @ 10m - 400 @ 40m\n", w.Read("tb_weapon_stats"));
             Assert.Equal(new[] { 1, 300 }, new[] { w.Weapon().Pellets, w.Weapon().Projectile_Velocity });
             slugs.Checked = false;
-            Assert.Contains("Damage: 125 @ 8m - 50 @ 20m\nPellets: 6", w.Read("tb"));
+            Assert.Contains("Damage: 125 @ 8m - 50 @ 20m\nPellets: 6", w.Read("tb_weapon_stats"));
             w.Get<CheckBox>("chk_Suppressor").Checked = true;
-            Assert.Contains("Damage: 125 @ 3m - 50 @ 0m\n", w.Read("tb"));
-            Assert.Contains("Projectile Velocity: 240 m/s", w.Read("tb"));
+            Assert.Contains("Damage: 125 @ 3m - 50 @ 0m\n", w.Read("tb_weapon_stats"));
+            Assert.Contains("Projectile Velocity: 240 m/s", w.Read("tb_weapon_stats"));
 
             w.Select("Wasp SMG");
             w.Get<CheckBox>("chk_Suppressor").Checked = true;
-            Assert.Contains("Damage: 125 @ 3m - 100 @ 40m\n", w.Read("tb"));
-            Assert.Contains("Projectile Velocity: 380 m/s", w.Read("tb"));
+            Assert.Contains("Damage: 125 @ 3m - 100 @ 40m\n", w.Read("tb_weapon_stats"));
+            Assert.Contains("Projectile Velocity: 380 m/s", w.Read("tb_weapon_stats"));
         }
     }
 

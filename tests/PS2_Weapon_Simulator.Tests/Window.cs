@@ -42,7 +42,7 @@ static class Window
 
     public static void Select(this MainWindow w, string name)
     {
-        ListBox lb = w.Get<ListBox>("lb");
+        ListBox lb = w.Get<ListBox>("lb_weapons");
         lb.SelectedIndex = lb.Items.Cast<string>().ToList().FindIndex(s => s.EndsWith(name));
     }
 
