@@ -221,14 +221,14 @@ class MainWindow : System.Windows.Forms.Form
 
     void DrawBullets(PaintEventArgs e, Weapon weapon)
     {
-        int i, j; Brush brush= Brushes.Red;
+        int i, j;
         // Pellet weapons draw every pellet of each shot. Otherwise only bullets[0] is drawn.
         for (i = 0; i < weapon.ShotNumber; i++)
             if (weapon.shot[i].Pellet_Spread != 0)
                 for (j = 0; j < weapon.Pellets; j++)
-                    e.Graphics.FillEllipse(brush, weapon.Starting_X + weapon.shot[i].bullets[j].X * Vertical_Pixels - 3, weapon.Starting_Y + weapon.shot[i].bullets[j].Y * Vertical_Pixels - 3, 7, 7);
+                    e.Graphics.FillEllipse(Brushes.Red, weapon.Starting_X + weapon.shot[i].bullets[j].X * Vertical_Pixels - 3, weapon.Starting_Y + weapon.shot[i].bullets[j].Y * Vertical_Pixels - 3, 7, 7);
             else
-                e.Graphics.FillEllipse(brush, weapon.Starting_X + weapon.shot[i].bullets[0].X * Vertical_Pixels - 3, weapon.Starting_Y + weapon.shot[i].bullets[0].Y * Vertical_Pixels - 3, 7, 7);
+                e.Graphics.FillEllipse(Brushes.Red, weapon.Starting_X + weapon.shot[i].bullets[0].X * Vertical_Pixels - 3, weapon.Starting_Y + weapon.shot[i].bullets[0].Y * Vertical_Pixels - 3, 7, 7);
     }
 
     void DrawGrid(PaintEventArgs e, Weapon weapon)
@@ -337,8 +337,8 @@ class MainWindow : System.Windows.Forms.Form
 
         // The x scale leaves 10 m past the furthest minimum damage range so the flat tail stays
         // visible. For example, w = 1000 px and max range 90 m give 10 px per metre.
-        float xRatio = (float)w / (float)(max_range + 10);
-        float yRatio = (float)(h - Y) / (float)max_damage;
+        float xRatio = (float)w / (max_range + 10);
+        float yRatio = (float)(h - Y) / max_damage;
         
 
         e.Graphics.FillRectangle(Brushes.White, 0, 0, ConfigX - 10, Height);
@@ -436,8 +436,7 @@ class MainWindow : System.Windows.Forms.Form
     PointF CalculateAngle(double X, double Y, double Angle, double Length)
     {
         double radian_angle = (90.0 + Angle) * Math.PI / 180.0;
-        PointF returnee = new PointF((float)(X + Math.Cos(radian_angle) * Length), (float)(Y + Math.Sin(radian_angle) * Length));
-        return returnee;
+        return new PointF((float)(X + Math.Cos(radian_angle) * Length), (float)(Y + Math.Sin(radian_angle) * Length));
     }
 
     private void MainWindow_MouseDown(object sender, MouseEventArgs arg)

@@ -356,10 +356,7 @@ namespace PS2_Weapon_Simulator
         private PointF CalculateAngle(double X,double Y, double Angle,double Length)
         {
             double armAngle = (Math.PI * (90 + Angle)) / 180;
-            PointF p2 = new PointF(
-
-                       (float)(X + Math.Cos(armAngle) * (Length)), (float)(Y + Math.Sin(armAngle) * (Length)));
-            return p2;
+            return new PointF((float)(X + Math.Cos(armAngle) * Length), (float)(Y + Math.Sin(armAngle) * Length));
         }
         private PointF Random_Bullet_Position(Random rand, float X, float Y, double CoF)
         {
