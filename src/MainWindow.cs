@@ -1499,7 +1499,7 @@ class MainWindow : System.Windows.Forms.Form
         temp.Text = title;
         temp.Location = new Point(X, Y);
         temp.Width = 40;
-        temp.CheckedChanged += new System.EventHandler(Rb_CheckedChanged);
+        temp.CheckedChanged += new System.EventHandler(Optic_CheckedChanged);
         Controls.Add(temp);
         return temp;
     }
@@ -1510,12 +1510,12 @@ class MainWindow : System.Windows.Forms.Form
         temp.Text = title;
         temp.Location = new Point(X, Y);
         temp.Width = 45;
-        temp.CheckedChanged += new System.EventHandler(Rb_CheckedChanged);
+        temp.CheckedChanged += new System.EventHandler(Optic_CheckedChanged);
         Controls.Add(temp);
         return temp;
     }
 
-    void Rb_CheckedChanged(object sender, EventArgs e)
+    void Optic_CheckedChanged(object sender, EventArgs e)
     {
         // Exactly one optic radio button is checked, so only one term of the sum is non-zero, and
         // the sum is that optic's magnification. A 1x optic maps to 1.35, the same as the field's
